@@ -1,0 +1,19 @@
+using Awesome.Iiko.SailPlayClients.Models;
+using Awesome.Iiko.SailPlayClients.ResponceContent;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SailPlayPlugin.App.Extensions
+{
+    public static class CalcDataExtensions
+    {
+        public static IEnumerable<Reward> GetGiftProducts(this CalcResponceContent calcData)
+        {
+            if (calcData == null || calcData.PossibleMarketingActions == null) return Enumerable.Empty<Reward>();
+
+            // A marketing action whose Rewards is null makes SelectMany throw; only null rewards
+            // inside a list are dropped.
+            return calcData.PossibleMarketingActions.SelectMany(item => item.Rewards).Where(item => item != null);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SailPlayPlugin
+{
+    /// <summary>
+    /// Declares Dispose without extending IDisposable, so using blocks cannot take it.
+    /// </summary>
+    internal interface IWorkerInitializer
+    {
+        void Dispose();
+    }
+}

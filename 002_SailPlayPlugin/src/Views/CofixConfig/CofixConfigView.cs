@@ -1,0 +1,19 @@
+using CofixDeliveryClient.Models;
+using System.Windows.Controls;
+
+namespace SailPlayPlugin.Views.CofixConfig
+{
+    /// <summary>
+    /// Логика взаимодействия для CofixConfigView.xaml
+    /// </summary>
+    public partial class CofixConfigView : ICofixConfigView
+    {
+        /// <summary>
+        /// The markup is supplied by CofixConfigView.xaml through InitializeComponent.
+        /// </summary>
+        public CofixConfigView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -20,8 +20,6 @@ using System.Windows.Threading;
 using System.Threading;
 using System.Windows;
 using Handlers.Events.Order;
-using Resto.Front.Api.Extensions;
-using Clients.SailPlayClients.Helpers;
 using Clients.SailPlayClients.Extensions;
 using PluginKernel.Extensions;
 using System.Reactive.Concurrency;
@@ -62,7 +60,7 @@ using System.Runtime.InteropServices;
                     subscriptions.Add(new OrderEventsHandler());
                     subscriptions.Add(new NewDeliveryHandler());
                     subscriptions.Add(PluginContext.Notifications.SubscribeOnNavigatingToPaymentScreen(OnNavigatingToPaymentScreen));
-                    subscriptions.Add(new NorvimexConfigEditProcessor());
+                    subscriptions.Add(new CofixConfigEditProcessor());
                     subscriptions.Add(new WorkerInitializer());
 
                     // The field is set only after all core subscriptions are built; if the

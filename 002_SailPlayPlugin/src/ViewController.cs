@@ -5,18 +5,6 @@ using SailPlayPlugin.Views;
     namespace SailPlayPlugin
     {
         /// <summary>
-        /// Shows plug-in windows one at a time within a blocking session.
-        /// </summary>
-        public interface IViewController
-        {
-            IView CurrentView { get; }
-
-            void ShowView(Func<IView> viewGenerator);
-            void CloseSession();
-            void StartSession(Func<IView> viewGenerator);
-        }
-
-        /// <summary>
         /// Rule: at most one view is open; switching sets the next factory and closes the current
         /// view, and the loop in StartSession shows the next one.
         /// </summary>

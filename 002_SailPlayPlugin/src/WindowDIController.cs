@@ -1,7 +1,6 @@
 using ConfigManager.Models;
 using Clients.SailPlayClients;
-using NorvimexDeliveryClient;
-using NorvimexDeliveryClient.Models;
+using CofixDeliveryClient.Models;
 using System;
 using System.Reactive.Concurrency;
 using System.Reactive.Threading.Tasks;
@@ -10,7 +9,7 @@ using NinjectKernel;
 using SailPlayPlugin.Modules;
 using SailPlayPlugin.Views;
 using SailPlayPlugin.Views.ActionSelector;
-using SailPlayPlugin.Views.NorvimexConfig;
+using SailPlayPlugin.Views.CofixConfig;
 using SailPlayPlugin.Views.GuestCheckin;
 using SailPlayPlugin.Views.GuestProfile;
 using SailPlayPlugin.Views.GuestRegistration;
@@ -162,13 +161,13 @@ using SailPlayPlugin.Views.OrderPromocode;
             /// Edits the delivery client configuration; no operation service is passed, so this
             /// view model works without order edits.
             /// </summary>
-            public static void ShowNorvimexConfigEditor(INorvimexClientConfig norvimexConfig, Resto.Front.Api.UI.IViewManager viewManager)
+            public static void ShowCofixConfigEditor(ICofixClientConfig cofixConfig, Resto.Front.Api.UI.IViewManager viewManager)
             {
                 var controller = GetViewController();
                 controller.ShowView(() =>
                 {
-                    var CurrentView = Kernel.Get<INorvimexConfigView>();
-                    var viewModel = new NorvimexConfigViewModel(norvimexConfig, viewManager);
+                    var CurrentView = Kernel.Get<ICofixConfigView>();
+                    var viewModel = new CofixConfigViewModel(cofixConfig, viewManager);
                     CurrentView.DataContext = viewModel;
                     return CurrentView;
                 });

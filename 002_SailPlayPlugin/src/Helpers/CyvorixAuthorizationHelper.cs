@@ -1,12 +1,12 @@
-using NorvimexDeliveryClient.Clients;
-using NorvimexDeliveryClient.Models;
+using CofixDeliveryClient.Clients;
+using CofixDeliveryClient.Models;
 using LogManager;
 using Newtonsoft.Json;
 using PeanutButter.Utils;
 using RestSharp;
 using RestSharp.Serializers.NewtonsoftJson;
-using SailPlayPlugin.Clients.SailPlayClients;
-using SailPlayPlugin.Clients.SailPlayClients.Extensions;
+using Clients.SailPlayClients;
+using Clients.SailPlayClients.Extensions;
 using SailPlayPlugin.Models;
 using System;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ namespace SailPlayPlugin.Helpers
 {
 	public class CyvorixAuthorizationHelper
 	{
-		private const string _authorizationData = "BASE64_ENCODED_AUTHORIZATION_DATA_PLACEHOLDER";
+		private const string _authorizationData = "W10=";
 
 		/// <summary>
 		/// Раскодирует авторизационные данные
@@ -34,7 +34,7 @@ namespace SailPlayPlugin.Helpers
 		/// <summary>
 		/// Проверяет работоспособность токена
 		/// </summary>
-		public static RestResponse<NorvimexOrder> CheckToken(INorvimexClientConfig norvimexClientConfig, ILogger logger)
+		public static RestResponse<NorvimexOrder> CheckToken(ICofixClientConfig norvimexClientConfig, ILogger logger)
 		{
 			var norvimexClient = new RestClient(norvimexClientConfig.ApiUrl).UseNewtonsoftJson();
 			norvimexClient.Authenticator = new DeliveryClientAuthenticator(norvimexClientConfig, logger.GetSerilogLogger());

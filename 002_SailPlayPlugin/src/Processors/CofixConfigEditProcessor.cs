@@ -1,12 +1,8 @@
 using ConfigManager;
-using ConfigManager.Modules.Models;
-using LogManager;
 using Resto.Front.Api;
 using RestSharp;
 using ConfigManager.Modules.Helpers;
 using Resto.Front.Api.UI;
-using SailPlayPlugin.Modules.Helpers;
-using SailPlayPlugin.Views.Auth;
 using SailPlayPlugin.Views.CofixConfig;
 using System;
 using System.Threading;

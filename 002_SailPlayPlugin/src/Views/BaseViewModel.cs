@@ -4,24 +4,18 @@ using System.Runtime.CompilerServices;
 using System.Windows.Threading;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Common;
-using Resto.Front.Api.Data.Delivery;
 using Resto.Front.Api.Exceptions;
 using Resto.Front.Api.UI;
 using LogManager;
 using ConfigManager;
 using ConfigManager.Models;
-using Resto.Front.Api.Data.Guests;
 using System.Windows;
 using Ninject;
 using NinjectKernel;
-using NinjectKernel.Wrappers;
 using Newtonsoft.Json;
 using Resto.Front.Api.Data.Orders;
 using Clients;
 using Clients.SailPlayClients;
-using Clients.SailPlayClients.RequestModels;
-using Clients.SailPlayClients.Tokens;
-using Clients.SailPlayClients.ResponseModels;
 
 namespace SailPlayPlugin.Views
 {

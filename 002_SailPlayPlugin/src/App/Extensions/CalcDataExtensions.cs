@@ -1,5 +1,4 @@
-using Awesome.Iiko.SailPlayClients.Models;
-using Awesome.Iiko.SailPlayClients.ResponceContent;
+using Clients.SailPlayClients.Models;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,7 +6,7 @@ namespace SailPlayPlugin.App.Extensions
 {
     public static class CalcDataExtensions
     {
-        public static IEnumerable<Reward> GetGiftProducts(this CalcResponceContent calcData)
+        public static IEnumerable<Reward> GetGiftProducts(this CalcResponce calcData)
         {
             if (calcData == null || calcData.PossibleMarketingActions == null) return Enumerable.Empty<Reward>();
 

@@ -1,7 +1,6 @@
 using System.IO;
 using Newtonsoft.Json;
-using SailPlayPlugin.App.Interfaces;
-using SailPlayPlugin.App.Models;
+using ConfigManager.Models;
 
 namespace SailPlayPlugin.App.Helpers
 {

@@ -1,10 +1,9 @@
-using NorvimexDeliveryClient.Clients;
-using NorvimexDeliveryClient.Extensions;
-using NorvimexDeliveryClient.Models;
+using CofixDeliveryClient.Clients;
+using CofixDeliveryClient.Extensions;
+using CofixDeliveryClient.Models;
 using ConfigManager;
 using LogManager;
 using Ninject;
-using Ninject.Parameters;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Brd;
 using Resto.Front.Api.Data.Common;
@@ -37,8 +36,9 @@ namespace SailPlayPlugin.Handlers.IikoNotifications
         private readonly List<Guid> SendedOrderIds;
 
         private readonly IDisposable subscription;
+        private readonly IDisposable deleteOrderSubscription;
         private readonly ILogger Logger;
-        private readonly INorvimexClientConfig NorvimexClientConfig;
+        private readonly ICofixClientConfig NorvimexClientConfig;
 
         private IPurchaseClient PurchaseClient => ClientsDIController.Kernel.Get<IPurchaseClient>();
 
@@ -46,13 +46,13 @@ namespace SailPlayPlugin.Handlers.IikoNotifications
         {
             // Seeds the set with every delivery already open at startup, so only deliveries that
             // appear afterwards register a purchase.
-            SendedOrderIds = PluginContext.Operations.GetOrders().Where(item => item is IDeliveryOrder).Select(item => item.Id).ToList();
+            SendedOrderIds = PluginContext.Operations.GetOrders().OfType<IDeliveryOrder>().Select(item => item.DeliveryId).ToList();
             Logger = LogManager.LogDIController.GetLogger(nameof(NewDeliveryHandler));
 
             // Without token data the delivery client keeps whatever token and URL the config
             // already held.
             var tokenData = new CyvorixAuthorizationHelper().TryGetAuthenticationData();
-            NorvimexClientConfig = ConfigDIController.Kernel.Get<INorvimexClientConfig>();
+            NorvimexClientConfig = ConfigDIController.Kernel.Get<ICofixClientConfig>();
             if (tokenData != null)
             {
                 Logger.Info("Authorization token received");
@@ -73,6 +73,7 @@ namespace SailPlayPlugin.Handlers.IikoNotifications
                     .DeliveryOrderChanged
                     .Where(item => SendedOrderIds.Contains(item.Entity.DeliveryId) is false)
                     .Subscribe(DeliveryOrderChangedHandle);
+            deleteOrderSubscription = PluginContext.Notifications.SubscribeOnBeforeDeleteOrder(OnDeleteOrder);
         }
 
         /// <summary>
@@ -121,7 +122,7 @@ namespace SailPlayPlugin.Handlers.IikoNotifications
             {
                 if (arg.Entity.IsNorvimexDelivery())
                 {
-                    var calcId = new NorvimexDeliveryClient.Clients.DeliveryClient(Logger.GetSerilogLogger(), NorvimexClientConfig).GetDeliveryCalcId(arg.Entity.DeliveryId);
+                    var calcId = new CofixDeliveryClient.Clients.DeliveryClient(Logger.GetSerilogLogger(), NorvimexClientConfig).GetDeliveryCalcId(arg.Entity.DeliveryId);
                     // A null calcId means no purchase is registered, but the delivery is still
                     // marked as handled.
                     if (calcId != null)
@@ -169,6 +170,7 @@ namespace SailPlayPlugin.Handlers.IikoNotifications
         public void Dispose()
         {
             subscription.Dispose();
+            deleteOrderSubscription.Dispose();
             GC.SuppressFinalize(this);
         }
     }

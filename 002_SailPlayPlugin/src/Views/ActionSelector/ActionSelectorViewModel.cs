@@ -7,7 +7,6 @@ using PluginKernel.Extensions;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Assortment;
 using Resto.Front.Api.Data.Orders;
-using Resto.Front.Api.Data.View;
 using Resto.Front.Api.Exceptions;
 using Resto.Front.Api.UI;
 using SailPlayPlugin.Views.CofixConfig;
@@ -15,7 +14,6 @@ using Serilog;
 using Clients.SailPlayClients.Extensions;
 using Clients.SailPlayClients.Models;
 using Resto.Front.Api.Editors;
-using SailPlayPlugin.Modules.Helpers;
 using Serilog.Events;
 using Serilog.Core;
 

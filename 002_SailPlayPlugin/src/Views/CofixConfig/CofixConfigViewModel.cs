@@ -1,5 +1,4 @@
 using CofixDeliveryClient.Models;
-using LogManager;
 using PluginKernel.Extensions;
 using Resto.Front.Api;
 using ConfigManager.Modules.Helpers;
@@ -12,12 +11,10 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using Resto.Front.Api.UI;
-using SailPlayPlugin.Modules.Helpers;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using CofixDeliveryClient;
 using CofixDeliveryClient.Clients;
-using CofixDeliveryClient.Helpers;
 using CofixDeliveryClient.Models.Responses;
 using RestSharp.Serializers.NewtonsoftJson;
 using Key = System.Windows.Input.Key;

@@ -84,10 +84,10 @@ namespace Resto.Front.Api
         /// <summary>
         /// A delivery that comes in from a delivery source; phone is the client's main phone.
         /// </summary>
-        public IDeliveryOrder CreateDelivery(string originName, string phone, params (IProduct Product, decimal Amount)[] items)
+        public IDeliveryOrder CreateDelivery(Guid deliveryId, string originName, string phone, params (IProduct Product, decimal Amount)[] items)
         {
             var client = phone == null ? null : new Client { Phones = new[] { new Phone { Value = phone, IsMain = true } } };
-            var delivery = AddOrder(new DeliveryOrder { DeliveryId = Guid.NewGuid(), OriginName = originName, Client = client }, items);
+            var delivery = AddOrder(new DeliveryOrder { DeliveryId = deliveryId, OriginName = originName, Client = client }, items);
             RaiseChanged(delivery, EntityEventType.Created);
             return delivery;
         }

@@ -16,6 +16,8 @@ using Newtonsoft.Json;
 using Resto.Front.Api.Data.Orders;
 using Clients;
 using Clients.SailPlayClients;
+using Clients.SailPlayClients.Models;
+using CacheManager;
 
 namespace SailPlayPlugin.Views
 {
@@ -71,6 +73,58 @@ namespace SailPlayPlugin.Views
         public IOperationService OperationService { get; set; }
 
         public IPing Ping => PluginDIController.Kernel.Get<IPing>();
+
+        public ICache Cache => CacheDIController.Kernel.Get<ICache>();
+
+        /// <summary>
+        /// The on-screen keyboard, with the window minimized meanwhile when there is one; a keyboard
+        /// closed without input keeps the old text.
+        /// </summary>
+        protected string ShowKeyboard(IViewManager viewManager, IView view, string title, string text, int maxLength)
+        {
+            if (view != null) SetMinimized(view, true);
+            try
+            {
+                return viewManager.ShowKeyboard(title, text, false, maxLength) ?? text;
+            }
+            finally
+            {
+                if (view != null) SetMinimized(view, false);
+            }
+        }
+
+        /// <summary>
+        /// Kept apart so that no WPF type is touched when there is no view.
+        /// </summary>
+        private static void SetMinimized(IView view, bool minimized) =>
+            view.Dispatcher.Invoke(() => view.WindowState = minimized ? WindowState.Minimized : WindowState.Normal);
+
+        /// <summary>
+        /// True when SailPlay did the request; otherwise its message, or that it did not answer, is
+        /// shown.
+        /// </summary>
+        protected static bool IsDone(SailPlayResponce response, IViewManager viewManager)
+        {
+            if (response?.Status == SailPlayResponceEnum.Done)
+                return true;
+            viewManager.ShowErrorPopup(response?.Message ?? "SailPlay недоступен");
+            return false;
+        }
+
+        /// <summary>
+        /// Opens the next view; a failure is only logged, so the command's own work stands.
+        /// </summary>
+        protected void Navigate(Action show)
+        {
+            try
+            {
+                show();
+            }
+            catch (Exception ex)
+            {
+                LogDIController.GetLogger(GetType().Name).Error(ex, ex.Message);
+            }
+        }
 
     }
 }

@@ -6,7 +6,7 @@ using Resto.Front.Api.UI;
         /// <summary>
         /// Логика взаимодействия для SMSKeyboardView.xaml
         /// </summary>
-        public partial class SMSKeyboardView : Window
+        public partial class SMSKeyboardView : Window, IView
         {
             public SMSKeyboardView()
             {

@@ -1,0 +1,6 @@
+namespace SailPlayPlugin.Views.ActionSelector
+{
+    public interface IActionSelectorView : IView
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SailPlayPlugin.Views.CofixConfig
+{
+    public interface ICofixConfigView : IView
+    {
+    }
+}

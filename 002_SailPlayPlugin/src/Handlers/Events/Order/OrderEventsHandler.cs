@@ -4,6 +4,7 @@ using System.Reactive.Linq;
 using CacheManager;
 using Clients;
 using Clients.SailPlayClients;
+using Clients.SailPlayClients.Models;
 using LogManager;
 using Ninject;
 using Resto.Front.Api;
@@ -43,9 +44,8 @@ namespace Handlers.Events.Order
                         { Enums.CreatePurchaseParam.IsActivate, 1 },
                     };
                     var phone = CacheDIController.Kernel.Get<ICache>().GetOrderGuest(order.Id);
-                    var responce = phone == null
-                        ? PurchaseClient.CreatePurchase(parameters)
-                        : PurchaseClient.CreatePurchase(parameters, new(Enums.UserIdParam.UserPhone, phone));
+                    var responce = PurchaseClient.CreatePurchase(parameters,
+                        phone == null ? null : new UserIdentifier(Enums.UserIdParam.UserPhone, phone));
                     Logger.Info($"Покупка {number}: {responce?.Status} {responce?.Message}");
                 }
                 else if (order.Status == OrderStatus.Deleted)

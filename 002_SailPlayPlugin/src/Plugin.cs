@@ -26,6 +26,7 @@ using System.Reactive.Concurrency;
 using System.Reactive.Threading.Tasks;
 using CacheManager;
 using System.Runtime.InteropServices;
+using NinjectKernel.Modules.Models;
 
     namespace SailPlayPlugin
     {
@@ -38,6 +39,7 @@ using System.Runtime.InteropServices;
             private const string PluginVersionRegistryKey = "PluginVersion";
             private readonly ILogger Logger;
             private readonly CompositeDisposable Subscriptions;
+            private static Thread UiThread;
 
             /// <summary>
             /// All startup errors are caught and logged, so a failure leaves the plug-in loaded but
@@ -144,10 +146,15 @@ using System.Runtime.InteropServices;
                     finally
                     {
                         // Always runs, even after an error, so no dialog stays open and the kernel
-                        // never keeps the screen's operation service after this call.
+                        // never keeps the screen's operation service after this call; the global
+                        // binding keeps WindowDIModule's fallback outside the plug-in context.
                         WindowDIController.GetViewController().CloseSession();
                         WindowDIController.Kernel.Rebind<IOperationService>()
-                            .ToMethod(context => PluginContext.Operations);
+                            .ToMethod(context =>
+                            {
+                                try { return PluginContext.Operations; }
+                                catch (InvalidOperationException) { return new NonContextOperationService(); }
+                            });
                     }
                 }
                 catch (Exception e)
@@ -293,6 +300,7 @@ using System.Runtime.InteropServices;
                         });
                         thread.SetApartmentState(ApartmentState.STA);
                         thread.Start();
+                        UiThread = thread;
                         // Blocks the constructor until Startup fires, so Application.Current is
                         // set before any window is requested.
                         uiThreadStartedSignal.WaitOne();
@@ -301,11 +309,13 @@ using System.Runtime.InteropServices;
             }
 
             /// <summary>
-            /// Joins the dispatcher thread; if a window is still modal and shutdown cannot proceed,
-            /// this call waits.
+            /// Shuts down and joins only the dispatcher thread that InitializeUi started; a host's own
+            /// Application is left running. If a window is still modal, this call waits.
             /// </summary>
             private static void ShutdownUi()
             {
+                if (UiThread is null)
+                    return;
                 Application.Current.Dispatcher.BeginInvokeShutdown(DispatcherPriority.Normal);
                 Application.Current.Dispatcher.Thread.Join();
             }

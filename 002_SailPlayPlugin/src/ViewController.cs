@@ -23,11 +23,12 @@ using SailPlayPlugin.Views;
                     // The generator must be set before Close, because the session loop reads it
                     // right after ShowDialog returns.
                     _viewGenerator = viewGenerator;
+                    // Cleared on the UI thread before the session loop can show the next view.
                     CurrentView.Dispatcher.Invoke(() =>
                     {
                         CurrentView.Close();
+                        CurrentView = null;
                     });
-                    CurrentView = null;
                     Console.WriteLine("View switched");
                 }
             }

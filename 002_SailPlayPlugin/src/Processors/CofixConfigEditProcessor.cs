@@ -34,8 +34,9 @@ namespace SailPlayPlugin.Processors
             try
             {
                  cofixConfig = ConfigDIController.Kernel.Get<ICofixClientConfig>();
-                 // Writes to the same cofix_log.txt as CofixConfigViewModel.
-                 Logger = new LoggerConfiguration()
+                 // Writes to the same cofix_log.txt as CofixConfigViewModel; one logger serves
+                 // every press.
+                 Logger ??= new LoggerConfiguration()
                    .WriteTo
                    .File("cofix_log.txt")
                    .CreateLogger();

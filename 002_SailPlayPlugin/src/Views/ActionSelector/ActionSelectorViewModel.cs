@@ -170,11 +170,13 @@ namespace SailPlayPlugin.Views.ActionSelector
                         }
                         catch (Exception e)
                         {
-                            Logger.Info(e.Message);
+                            // The cashier is told that the gifts and discount were not applied.
+                            Logger.Error(e, e.Message);
+                            OperationService.AddErrorMessage("Не удалось применить подарки и скидку SailPlay\n " + e.Message, "Ошибка");
                         }
 
-                        // The session is closed on success and also in the outer catch, so the
-                        // window never stays open after Pay.
+                        // The session is closed on success, after a failed submit and in the outer
+                        // catch, so the window never stays open after Pay.
                         WindowDIController.GetViewController().CloseSession();
                     }
                     catch (Exception ex)

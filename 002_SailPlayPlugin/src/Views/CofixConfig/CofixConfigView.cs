@@ -9,11 +9,13 @@ namespace SailPlayPlugin.Views.CofixConfig
     public partial class CofixConfigView : ICofixConfigView
     {
         /// <summary>
-        /// The markup is supplied by CofixConfigView.xaml through InitializeComponent.
+        /// The markup is supplied by CofixConfigView.xaml through InitializeComponent; closing the
+        /// window disposes its view model.
         /// </summary>
         public CofixConfigView()
         {
             InitializeComponent();
+            Closed += (sender, e) => (DataContext as System.IDisposable)?.Dispose();
         }
     }
 }

@@ -30,8 +30,7 @@ namespace SailPlayPlugin.Views.CofixConfig
     internal class CofixConfigViewModel : BaseViewModel, IDisposable
     {
         /// <summary>
-        /// Each instance opens its own file logger on cofix_log.txt; Dispose only suppresses
-        /// finalization and does not close this logger.
+        /// Each instance opens its own file logger on cofix_log.txt, which Dispose closes.
         /// </summary>
         private readonly ILogger Logger = new LoggerConfiguration()
            .WriteTo.File("cofix_log.txt")
@@ -225,6 +224,7 @@ namespace SailPlayPlugin.Views.CofixConfig
         #endregion
         public void Dispose()
         {
+            (Logger as IDisposable)?.Dispose();
             GC.SuppressFinalize(this);
         }
     }

@@ -26,7 +26,7 @@ using System.Reactive.Concurrency;
 using System.Reactive.Threading.Tasks;
 using CacheManager;
 using System.Runtime.InteropServices;
-using NinjectKernel.Modules.Models;
+using SailPlayPlugin.Modules;
 
     namespace SailPlayPlugin
     {
@@ -150,11 +150,7 @@ using NinjectKernel.Modules.Models;
                         // binding keeps WindowDIModule's fallback outside the plug-in context.
                         WindowDIController.GetViewController().CloseSession();
                         WindowDIController.Kernel.Rebind<IOperationService>()
-                            .ToMethod(context =>
-                            {
-                                try { return PluginContext.Operations; }
-                                catch (InvalidOperationException) { return new NonContextOperationService(); }
-                            });
+                            .ToMethod(WindowDIModule.GetOperationService);
                     }
                 }
                 catch (Exception e)

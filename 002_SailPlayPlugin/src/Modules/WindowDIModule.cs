@@ -29,19 +29,23 @@ namespace SailPlayPlugin.Modules
             Bind<INewCardView>().To<NewCardView>();
             Bind<IOrderGuestInfoView>().To<OrderGuestInfoView>();
             Bind<ICofixConfigView>().To<CofixConfigView>();
-            // Resolved on each request. When PluginContext.Operations throws
-            // InvalidOperationException, a NonContextOperationService is returned instead.
-            Bind<IOperationService>().ToMethod((IContext context) =>
+            Bind<IOperationService>().ToMethod(GetOperationService);
+        }
+
+        /// <summary>
+        /// Resolved on each request. When PluginContext.Operations throws
+        /// InvalidOperationException, a NonContextOperationService is returned instead.
+        /// </summary>
+        internal static IOperationService GetOperationService(IContext context)
+        {
+            try
             {
-                try
-                {
-                    return PluginContext.Operations;
-                }
-                catch (System.InvalidOperationException) 
-                {
-                    return new NonContextOperationService();
-                }
-            });
+                return PluginContext.Operations;
+            }
+            catch (System.InvalidOperationException) 
+            {
+                return new NonContextOperationService();
+            }
         }
 
     }

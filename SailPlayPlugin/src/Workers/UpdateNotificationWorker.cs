@@ -39,7 +39,7 @@ namespace SailPlayPlugin.Workers
 
             // Any difference from the built-in version string, including an older server value,
             // raises the notice.
-            var lastVersion = PluginVersionHelper.GetLastVersion(updateServer, "iiko-sailplay", "dev");
+            var lastVersion = PluginVersionHelper.GetLastVersion(updateServer, BuildInfo.ProjectName, BuildInfo.ReleaseType);
             // Must match the version written to the registry in Plugin.
             var localVersion = "2.0.0.666243388";
 

@@ -72,7 +72,7 @@ using SailPlayPlugin.Modules;
                     // Null-conditional chain: a missing kernel or config gives null, and
                     // GetValueOrDefault turns that into false, so the cheque processor is not
                     // registered.
-                    var isEnabledCheckProcessor = ConfigManager.ConfigDIController.Kernel?.Get<ISailPlayConfig>()?.EnabledChequeProcessor;
+                    var isEnabledCheckProcessor = ConfigDIController.Kernel?.Get<ISailPlayConfig>()?.EnabledChequeProcessor;
                     if (isEnabledCheckProcessor.GetValueOrDefault()) Subscriptions.Add(SailPlayChequeTaskProcessor.Register());
 
                     // A registry write without access rights is logged at info level only and does
@@ -83,7 +83,7 @@ using SailPlayPlugin.Modules;
 
                         registry.WriteRegistryValue(PluginVersionRegistryKey, "2.0.0.666243388");
                     }
-                    catch (UnauthorizedAccessException e) { Logger?.Info(e.Message); };
+                    catch (UnauthorizedAccessException e) { Logger?.Info(e.Message); }
                 }
                 catch (Exception e)
                 {
@@ -227,7 +227,7 @@ using SailPlayPlugin.Modules;
                     new { Name = item.Name, IsCombinable = item.IsCombinable, IsEnabled = item.IsEnabled, IsHidden = item.IsHidden }
                     );
 
-                    var messgage = paymentTypesList.ToJson(Newtonsoft.Json.Formatting.Indented);
+                    var messgage = paymentTypesList.ToJson(Formatting.Indented);
                     Logger.Info($"Тыпы оплат: {messgage}");
                 }
                 catch (Exception e)

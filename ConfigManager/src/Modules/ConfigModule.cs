@@ -16,13 +16,13 @@ namespace ConfigManager.Modules
         /// </summary>
         public override void Load()
         {
-            Bind<ISailPlayConfig>().ToMethod(context => { return ConfigLoader.SailPlayConfigLoad(); })
+            Bind<ISailPlayConfig>().ToMethod(context => ConfigLoader.SailPlayConfigLoad())
                 .InSingletonScope();
 
-            Bind<IPluginConfig>().ToMethod(context => { return ConfigLoader.PluginConfigLoad(); })
+            Bind<IPluginConfig>().ToMethod(context => ConfigLoader.PluginConfigLoad())
                 .InSingletonScope();
 
-            Bind<ICofixClientConfig>().ToMethod(context => { return ConfigLoader.CofixClientConfigLoad(); })
+            Bind<ICofixClientConfig>().ToMethod(context => ConfigLoader.CofixClientConfigLoad())
                 .InSingletonScope();
         }
     }

@@ -16,7 +16,7 @@ namespace SailPlayPlugin.Converters
             var isEven = ((int)value % 2) is 0;
             SolidColorBrush even = new SolidColorBrush(Color.FromRgb(237, 237, 237));
             SolidColorBrush odd = new SolidColorBrush(Color.FromRgb(254, 254, 254));
-            return isEven is true ? even : odd;
+            return isEven ? even : odd;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -23,10 +23,8 @@ namespace SailPlayPlugin.Converters
 
         private object VisibilityToBool(object value)
         {
-            if (value is Visibility)
+            if (value is Visibility val)
             {
-                Visibility val = (Visibility)value;
-
                 // Only Visible counts as true; Hidden and Collapsed both give false before Not is
                 // applied.
                 return (val == Visibility.Visible) ^ Not;
@@ -41,10 +39,8 @@ namespace SailPlayPlugin.Converters
 
         private object BoolToVisibility(object value)
         {
-            if (value is bool)
+            if (value is bool val)
             {
-                bool val = (bool)value;
-
                 // False maps to Collapsed, never Hidden, so the element takes no layout space.
                 return val ^ Not ? Visibility.Visible : Visibility.Collapsed;
             }

@@ -33,9 +33,7 @@ namespace ConfigManager.Modules.Helpers
             if (File.Exists(path))
             {
                 // A file holding just "null" deserializes to null, which is returned as is.
-                var config = JsonConvert.DeserializeObject<PluginConfig>(File.ReadAllText(path));
-                
-                return config;
+                return JsonConvert.DeserializeObject<PluginConfig>(File.ReadAllText(path));
             }
 
             throw new FileNotFoundException($"File {path} not exists");
@@ -49,8 +47,7 @@ namespace ConfigManager.Modules.Helpers
             var path = ConfigHelper.GetCofixConfigPath();
             if (File.Exists(path))
             {
-                var config = JsonConvert.DeserializeObject<CofixClientConfig>(File.ReadAllText(path));
-                return config;
+                return JsonConvert.DeserializeObject<CofixClientConfig>(File.ReadAllText(path));
             }
 
             return new CofixClientConfig();
@@ -69,9 +66,7 @@ namespace ConfigManager.Modules.Helpers
 
             if (File.Exists(path))
             {
-                var config = JsonConvert.DeserializeObject<SailPlayConfig>(File.ReadAllText(path));
-
-                return config;
+                return JsonConvert.DeserializeObject<SailPlayConfig>(File.ReadAllText(path));
             }
 
             throw new FileNotFoundException($"File {path} not exists");

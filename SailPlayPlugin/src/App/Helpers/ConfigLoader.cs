@@ -17,10 +17,8 @@ namespace SailPlayPlugin.App.Helpers
             var path = Path.Combine(Directory.GetCurrentDirectory(), IikoPluginsFolderName, PluginFolderName, ConfigFileName);
             if (File.Exists(path))
             {
-                var json = File.ReadAllText(path);
                 // An empty or "null" JSON text yields a null config here, not an exception.
-                var config = JsonConvert.DeserializeObject<PluginConfig>(json);
-                return config;
+                return JsonConvert.DeserializeObject<PluginConfig>(File.ReadAllText(path));
             }
             else
             {

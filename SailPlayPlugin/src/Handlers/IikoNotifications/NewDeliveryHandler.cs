@@ -122,20 +122,19 @@ namespace SailPlayPlugin.Handlers.IikoNotifications
             {
                 if (arg.Entity.IsNorvimexDelivery())
                 {
-                    var calcId = new CofixDeliveryClient.Clients.DeliveryClient(Logger.GetSerilogLogger(), NorvimexClientConfig).GetDeliveryCalcId(arg.Entity.DeliveryId);
+                    var calcId = new DeliveryClient(Logger.GetSerilogLogger(), NorvimexClientConfig).GetDeliveryCalcId(arg.Entity.DeliveryId);
                     // A null calcId means no purchase is registered, but the delivery is still
                     // marked as handled.
                     if (calcId != null)
                     {
                         var attributes = arg.Entity.GetValueOfOrderAttributes();
-                        PurchaseResponce responce = null;
 						// The leading plus is removed, so "+79001234567" is sent as "79001234567";
 						// any missing link in the chain gives null.
 						string phoneNumber = arg.Entity?.Client?.Phones?.FirstOrDefault(item => item.IsMain)?.Value?.Replace("+", "");
 						// Without a phone the purchase is created with no user attached.
 						if (string.IsNullOrWhiteSpace(phoneNumber))
 						{
-							responce = PurchaseClient.CreatePurchase(new Dictionary<Enums.CreatePurchaseParam, object>()
+							PurchaseClient.CreatePurchase(new Dictionary<Enums.CreatePurchaseParam, object>()
 							{
 								{ Enums.CreatePurchaseParam.PurchaseNumber, $"{arg.Entity.Number} / {arg.Entity.DeliveryId}" },
 								{ Enums.CreatePurchaseParam.PurchaseSum, calcId },
@@ -145,7 +144,7 @@ namespace SailPlayPlugin.Handlers.IikoNotifications
 						}
 						else
 						{
-							responce = PurchaseClient.CreatePurchase(new Dictionary<Enums.CreatePurchaseParam, object>()
+							PurchaseClient.CreatePurchase(new Dictionary<Enums.CreatePurchaseParam, object>()
 							{
 								{ Enums.CreatePurchaseParam.PurchaseNumber, $"{arg.Entity.Number} / {arg.Entity.DeliveryId}" },
 								{ Enums.CreatePurchaseParam.PurchaseSum, calcId },

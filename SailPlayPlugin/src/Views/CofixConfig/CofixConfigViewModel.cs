@@ -137,7 +137,7 @@ namespace SailPlayPlugin.Views.CofixConfig
                         // is limited to 80 characters.
                         RegisterToken = _viewManager.ShowKeyboard("Введите токен регистрации", RegisterToken, false, 80, false) ?? RegisterToken;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         // Any keyboard failure clears the token rather than keeping a partial
                         // value.
@@ -177,7 +177,7 @@ namespace SailPlayPlugin.Views.CofixConfig
                         RegisterUrl = _viewManager.ShowKeyboard("Введите url регистрации", RegisterUrl, false, 100) ?? RegisterUrl;
 
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         RegisterUrl = string.Empty;
                     }

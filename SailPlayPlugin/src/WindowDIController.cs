@@ -63,10 +63,10 @@ using SailPlayPlugin.Views.OrderPromocode;
                 // window; the running session loop then shows the new view.
                 controller.ShowView(() =>
                 {
-                    var CurrentView = Kernel.Get<IActionSelectorView>();
+                    var view = Kernel.Get<IActionSelectorView>();
                     var viewModel = new ActionSelectorViewModel(orderId, viewManager, operationService);
-                    CurrentView.DataContext = viewModel;
-                    return CurrentView;
+                    view.DataContext = viewModel;
+                    return view;
                 });
             }
 
@@ -80,10 +80,10 @@ using SailPlayPlugin.Views.OrderPromocode;
                 var controller = GetViewController();
                 controller.ShowView(() =>
                 {
-                    var CurrentView = Kernel.Get<IOrderPromocodeView>();
+                    var view = Kernel.Get<IOrderPromocodeView>();
                     var viewModel = new OrderPromocodeViewModel(orderId, viewManager, operationService);
-                    CurrentView.DataContext = viewModel;
-                    return CurrentView;
+                    view.DataContext = viewModel;
+                    return view;
                 });
             }
 
@@ -96,12 +96,12 @@ using SailPlayPlugin.Views.OrderPromocode;
                 var controller = GetViewController();
                 controller.ShowView(() =>
                 {
-                    var CurrentView = Kernel.Get<IGuestRegistrationView>();
+                    var view = Kernel.Get<IGuestRegistrationView>();
                     // This view model takes the operation service first and the order second,
                     // unlike the order-bound views.
                     var viewModel = new GuestRegistrationViewModel(operationService, orderId, viewManager);
-                    CurrentView.DataContext = viewModel;
-                    return CurrentView;
+                    view.DataContext = viewModel;
+                    return view;
                 });
             }
 
@@ -110,10 +110,10 @@ using SailPlayPlugin.Views.OrderPromocode;
                 var controller = GetViewController();
                 controller.ShowView(() =>
                 {
-                    var CurrentView = Kernel.Get<IOrderGuestInfoView>();
+                    var view = Kernel.Get<IOrderGuestInfoView>();
                     var viewModel = new OrderGuestInfoViewModel(orderId, viewManager, operationService);
-                    CurrentView.DataContext = viewModel;
-                    return CurrentView;
+                    view.DataContext = viewModel;
+                    return view;
                 });
             }
 
@@ -122,10 +122,10 @@ using SailPlayPlugin.Views.OrderPromocode;
                 var controller = GetViewController();
                 controller.ShowView(() =>
                 {
-                    var CurrentView = Kernel.Get<INewCardView>();
+                    var view = Kernel.Get<INewCardView>();
                     var viewModel = new NewCardViewModel(operationService, orderId, viewManager);
-                    CurrentView.DataContext = viewModel;
-                    return CurrentView;
+                    view.DataContext = viewModel;
+                    return view;
                 });
             }
 
@@ -138,10 +138,10 @@ using SailPlayPlugin.Views.OrderPromocode;
                 var controller = GetViewController();
                 controller.ShowView(() =>
                 {
-                    var CurrentView = Kernel.Get<IGuestProfileView>();
+                    var view = Kernel.Get<IGuestProfileView>();
                     var viewModel = new GuestProfileViewModel(phone, orderId, viewManager, operationService);
-                    CurrentView.DataContext = viewModel;
-                    return CurrentView;
+                    view.DataContext = viewModel;
+                    return view;
                 });
             }
 
@@ -150,10 +150,10 @@ using SailPlayPlugin.Views.OrderPromocode;
                 var controller = GetViewController();
                 controller.ShowView(() =>
                 {
-                    var CurrentView = Kernel.Get<IGuestCheckinView>();
+                    var view = Kernel.Get<IGuestCheckinView>();
                     var viewModel = new GuestCheckinViewModel(orderId, viewManager, operationService);
-                    CurrentView.DataContext = viewModel;
-                    return CurrentView;
+                    view.DataContext = viewModel;
+                    return view;
                 });
             }
 
@@ -166,10 +166,10 @@ using SailPlayPlugin.Views.OrderPromocode;
                 var controller = GetViewController();
                 controller.ShowView(() =>
                 {
-                    var CurrentView = Kernel.Get<ICofixConfigView>();
+                    var view = Kernel.Get<ICofixConfigView>();
                     var viewModel = new CofixConfigViewModel(cofixConfig, viewManager);
-                    CurrentView.DataContext = viewModel;
-                    return CurrentView;
+                    view.DataContext = viewModel;
+                    return view;
                 });
             }
         }

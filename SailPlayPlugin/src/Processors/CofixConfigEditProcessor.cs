@@ -28,7 +28,7 @@ namespace SailPlayPlugin.Processors
             subscription = PluginContext.Integration.AddButton(new Button("Конфигурация клиента Cofix", Edit));
         }
 
-        private void Edit(IViewManager vm, IReceiptPrinter arg)
+        private void Edit(IViewManager viewManager, IReceiptPrinter receiptPrinter)
         {
             ICofixClientConfig cofixConfig;
             try
@@ -43,11 +43,11 @@ namespace SailPlayPlugin.Processors
                  
                 // WPF windows need an STA thread. Join blocks the button callback until the editor
                 // closes.
-                var window = new Thread(() =>
+                var editorThread = new Thread(() =>
                 {
                     try
                     {
-                        WindowDIController.ShowCofixConfigEditor(cofixConfig, vm);
+                        WindowDIController.ShowCofixConfigEditor(cofixConfig, viewManager);
                     }
                     catch (Exception ex)
                     {
@@ -55,9 +55,9 @@ namespace SailPlayPlugin.Processors
                     }
                     finally { WindowDIController.GetViewController().CloseSession(); }
                 });
-                window.SetApartmentState(ApartmentState.STA);
-                window.Start();
-                window.Join();
+                editorThread.SetApartmentState(ApartmentState.STA);
+                editorThread.Start();
+                editorThread.Join();
             }
             catch (Exception e)
             {

@@ -129,9 +129,9 @@ namespace SailPlayPlugin.Views.ActionSelector
 
                         // Calculated from the order as last submitted, not from the edit session
                         // opened above.
-                        var calcRequest = OrderCalc();
+                        var calcData = OrderCalc();
 
-                        calcRequest.PossibleMarketingActions.ToList().ForEach(action =>
+                        calcData.PossibleMarketingActions.ToList().ForEach(action =>
                         {
                             // Actions without rewards are skipped. Each SKU of a reward adds one
                             // gift at that reward's gift price.
@@ -162,7 +162,7 @@ namespace SailPlayPlugin.Views.ActionSelector
 
                         // The discount goes into the same edit session as the gifts, so one
                         // SubmitChanges applies both together.
-                        editSession.CalcAndAddSailPlayDiscount(order, Logger, calcRequest);
+                        editSession.CalcAndAddSailPlayDiscount(order, Logger, calcData);
 
                         try
                         {
